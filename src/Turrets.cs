@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Turrets : MonoBehaviour
+{
+    public Transform turretPoint;
+    public int wallSlot;
+}
