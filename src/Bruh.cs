@@ -44,10 +44,9 @@ public class Bruh : Entity
     public override void TakeDamage(float dmg)
     {
         takingDamage = true;
+        base.TakeDamage(dmg);
         foreach (Transform g in healthBar)
         {
-            // Scale is computed before base.TakeDamage, so the bar shows health from before this
-            // hit.
             g.localScale = new Vector3((1 - (maxHealth - health) / maxHealth), 1, 1);
         }
         for (int i = 0; i < rotationPoint.childCount; i++)
@@ -57,7 +56,6 @@ public class Bruh : Entity
         // Cancelling first restarts the two-second hide timer on every hit.
         CancelInvoke();
         Invoke("Deactivate", 2f);
-        base.TakeDamage(dmg);
         rotationPoint.GetChild(0).GetChild(0).gameObject.layer = 0;
     }
 

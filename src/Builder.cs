@@ -176,10 +176,9 @@ public class Builder : MonoBehaviour
         players[1].transform.position = playVanSpawns[spawn.direction].position;
         players[2].transform.position = playRifleSpawns[spawn.direction].position;
 
-        // Only the y component of the quaternion is passed, not an Euler angle in degrees.
-        players[0].GetComponent<PlayerController>().xAngle = playRifleSpawns[spawn.direction].rotation.y;
-        players[1].GetComponent<PlayerController>().xAngle = playVanSpawns[spawn.direction].rotation.y;
-        players[2].GetComponent<PlayerController>().xAngle = playRifleSpawns[spawn.direction].rotation.y;
+        players[0].GetComponent<PlayerController>().xAngle = playRifleSpawns[spawn.direction].rotation.eulerAngles.y;
+        players[1].GetComponent<PlayerController>().xAngle = playVanSpawns[spawn.direction].rotation.eulerAngles.y;
+        players[2].GetComponent<PlayerController>().xAngle = playRifleSpawns[spawn.direction].rotation.eulerAngles.y;
 
         FindObjectOfType<SaveLoad>().Save("/playerInfo.dat");
         // The music resumes from the time stored when gameplay started, so the track carries on
@@ -345,8 +344,7 @@ public class Builder : MonoBehaviour
                                                 {
                                                     // The troop's slot is freed before the troop is
                                                     // detached, so the slot becomes free again. Undo
-                                                    // re-parents the troop but doesn't mark the slot
-                                                    // taken again.
+                                                    // takes it again.
                                                     hit.collider.GetComponentInChildren<Walls>().pointsTaken[hit.collider.GetComponentsInChildren<Allies>()[0].wallSlot] = false;
                                                     AddNewItem(hit.collider.GetComponentsInChildren<Allies>()[0].gameObject, hit.collider.GetComponentInChildren<Walls>().transform, PreviousMove.MoveType.Removed, 0, 10);
                                                 }
@@ -400,9 +398,9 @@ public class Builder : MonoBehaviour
                                     if (hit.collider.GetComponent<GridPiece>() && hit.transform.childCount > 1)
                                     {
                                         rotatingWalls = true;
-                                        // Rotation targets child 0 of the grid piece, while
-                                        // selling treats child 1 as the placed item.
-                                        wallToRotate = hit.transform.GetChild(0);
+                                        // Child 1 of the grid piece is the placed wall, as in
+                                        // selling.
+                                        wallToRotate = hit.transform.GetChild(1);
                                         canClick = false;
                                     }
                                     else
@@ -411,7 +409,7 @@ public class Builder : MonoBehaviour
                                             if (hit.collider.GetComponentInParent<GridPiece>().transform.childCount > 1)
                                             {
                                                 rotatingWalls = true;
-                                                wallToRotate = hit.collider.GetComponentInParent<GridPiece>().transform.GetChild(0);
+                                                wallToRotate = hit.collider.GetComponentInParent<GridPiece>().transform.GetChild(1);
                                                 canClick = false;
                                             }      
                                         }
@@ -591,6 +589,16 @@ public class Builder : MonoBehaviour
 			{
 				lastMove[lastMove.Count - 1].previousObject.SetActive(true);
 				lastMove[lastMove.Count - 1].previousObject.transform.parent = lastMove[lastMove.Count - 1].previousPoint;
+                // A sold troop or turret was put back under its wall: it takes the slot the sale freed.
+                Walls soldFrom = lastMove[lastMove.Count - 1].previousPoint.GetComponent<Walls>();
+                if(soldFrom && lastMove[lastMove.Count - 1].previousObject.GetComponent<Allies>())
+                {
+                    soldFrom.pointsTaken[lastMove[lastMove.Count - 1].previousObject.GetComponent<Allies>().wallSlot] = true;
+                }
+                else if(soldFrom && lastMove[lastMove.Count - 1].previousObject.GetComponentInChildren<Turrets>())
+                {
+                    soldFrom.tPTaken[lastMove[lastMove.Count - 1].previousObject.GetComponentInChildren<Turrets>().wallSlot] = true;
+                }
                 Money.ChangeMoney(-lastMove[lastMove.Count - 1].value);
 				lastMove.RemoveAt(lastMove.Count - 1);
 			}else if(lastMove[lastMove.Count - 1].moveType == PreviousMove.MoveType.Placed)
@@ -611,26 +619,14 @@ public class Builder : MonoBehaviour
 					}
 				}
 
-                //Get the wall the troop was placed on and set the last slot taken to false
+                //Get the wall the troop was placed on and free the troop's own slot
 				Walls lastHit = lastMove[lastMove.Count - 1].previousPoint.GetComponentInParent<Walls>();
-
-				// This frees the highest taken slot on the wall, not the slot the troop was in. If
-				// slots were filled out of order by clicking specific slots, a different slot than
-				// the troop's own is freed.
-				for(int i = lastHit.pointsTaken.Length - 1; i >= 0; i--)
-				{
-					if(lastHit.pointsTaken[i])
-					{
-						lastHit.pointsTaken[i] = false;
-						break;
-					}
-				}
-                //Destroy the troop obj and ghost obj and remove from lists
+				lastHit.pointsTaken[troops[num].GetComponent<Allies>().wallSlot] = false;
+                //Destroy the troop obj and ghost obj and remove from lists, so that Activ still
+                //pairs each troop with its own destination
 				Destroy(troops[num]);
-				// Undo removes the troop and its ghost at the same index, but its entry in
-				// troopPositions stays, so later troops no longer line up with their destinations
-				// when Activ pairs them by index.
 				troops.RemoveAt(num);
+				troopPositions.RemoveAt(num);
 				Destroy(ghosts[num]);
 				ghosts.RemoveAt(num);
                 //Re-add the troop to the amounts
@@ -642,15 +638,10 @@ public class Builder : MonoBehaviour
 				// parented under the wall's slot at this point, before the Destroy below.
 				Walls lastHit = lastMove[lastMove.Count - 1].previousObject.GetComponentInParent<Walls>();
 
-				// As with troops, this clears the last taken turret slot rather than the undone
-				// turret's own wallSlot.
-				for(int i = lastHit.tPTaken.Length - 1; i >= 0; i--)
+				// Frees the turret's own slot; one on the special mount (1 and 3) took none.
+				if(lastMove[lastMove.Count - 1].obType != 1 && lastMove[lastMove.Count - 1].obType != 3)
 				{
-					if(lastHit.tPTaken[i])
-					{
-						lastHit.tPTaken[i] = false;
-						break;
-					}
+					lastHit.tPTaken[lastMove[lastMove.Count - 1].previousObject.GetComponentInChildren<Turrets>().wallSlot] = false;
 				}
 
 				Destroy(lastMove[lastMove.Count - 1].previousObject);
@@ -1963,7 +1954,8 @@ public class Builder : MonoBehaviour
                     g.GetComponent<Animator>().SetBool("Activate", true);
                 }
             }
-            // The drop-ship objects are hidden 23.25 s after the intro starts.
+            // The intro ends 23.25 s after it starts: the ship is hidden, the troops go to their
+            // posts and the chosen player comes in.
             Invoke("DeactivateShip", 23.25f);
             buildPhase = false;
             buyPhase = false;
@@ -1982,6 +1974,8 @@ public class Builder : MonoBehaviour
         {
             g.SetActive(false);
         }
+        Activ();
+        StartCoroutine(ActivatePlayer(playerSelection));
     }
 
     IEnumerator ActivatePlayer(int i)

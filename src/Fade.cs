@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Shared fade state: alphaVal is the screen cover, 1 opaque and 0 clear, read elsewhere to draw
-/// the overlay.
+/// Shared fade state: alphaVal is the screen cover, 1 opaque and 0 clear, drawn over everything in
+/// OnGUI.
 /// </summary>
 public class Fade : MonoBehaviour {
     public static float alphaVal;
@@ -12,6 +12,19 @@ public class Fade : MonoBehaviour {
         // Each scene starts black and silent so it can fade in.
         alphaVal = 1;
         AudioListener.volume = 0;
+    }
+
+    void Start()
+    {
+        StartCoroutine(FadeScreen(0, 0.5f));
+        StartCoroutine(FadeAudio(1, 0.5f));
+    }
+
+    void OnGUI()
+    {
+        GUI.depth = -1000000;
+        GUI.color = new Color(0, 0, 0, alphaVal);
+        GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), Texture2D.whiteTexture);
     }
 
     /// <summary>

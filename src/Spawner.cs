@@ -219,17 +219,16 @@ public class Spawner : MonoBehaviour
     }
     IEnumerator SetDirection()
     {
-        // The int overload excludes the max, so only 0, 1 and 2 occur and the West array is never
-        // chosen.
-        direction = Random.Range(0, 3);
-        direction2 = Random.Range(0, 3);
+        // The int overload excludes the max, so 0 to 3 occur: north, east, south and West.
+        direction = Random.Range(0, 4);
+        direction2 = Random.Range(0, 4);
         if (direction2 == direction)
         {
-            // Rerolls one value per frame until the two sides differ; with three choices this ends
+            // Rerolls one value per frame until the two sides differ; with four choices this ends
             // quickly.
             while (direction2 == direction)
             {
-                direction2 = Random.Range(0, 3);
+                direction2 = Random.Range(0, 4);
 
                 yield return null;
             }
@@ -249,9 +248,7 @@ public class Spawner : MonoBehaviour
             {
                 if (!bossBugSpawned)
                 {
-                    // The int overload excludes the max, so the last spawn point in each array is
-                    // never used.
-                    int ka = Random.Range(0, listOfPoints[dir].Length - 1);
+                    int ka = Random.Range(0, listOfPoints[dir].Length);
                     Instantiate(bossBug, listOfPoints[dir][ka].position, listOfPoints[dir][ka].rotation);
                     if (currentWave >= 10 && currentWave % 5 == 0)
                     {
@@ -265,7 +262,7 @@ public class Spawner : MonoBehaviour
             if (GameObject.FindGameObjectsWithTag("Enemy").Length < 60 && !hitLimit)
             {
                 int k = Random.Range(0, 100);
-                int l = Random.Range(0, listOfPoints[dir].Length - 1);
+                int l = Random.Range(0, listOfPoints[dir].Length);
                 // About 26 in 100 rolls give a flying bug, at most 10 per wave; once that cap is
                 // reached every spawn is a ground bug.
                 if (flyingSpawned < 10 && k <= 25)

@@ -80,6 +80,9 @@ public class Walls : Entity
         {
             GetComponent<AudioSource>().PlayOneShot(boi);
         }
+        //Check for death, so that the bar shows the health after this hit
+        base.TakeDamage(dmg);
+
         //Damage Animation
         foreach(Transform t in healthBar)
         {
@@ -96,9 +99,6 @@ public class Walls : Entity
         //Reset turret layer in 2 seconds
         CancelInvoke();
         Invoke("Deactivate", 2.0f);
-
-        //Check for death
-        base.TakeDamage(dmg);
     }
 
     private void MoveTroops()
@@ -148,7 +148,8 @@ public class Walls : Entity
         Walls[] walls = FindObjectsOfType<Walls>();
         foreach(Walls w in walls)
         {
-            if(!list.Contains(w) && Check(w))
+            // The falling wall itself is left out.
+            if(w != this && !list.Contains(w) && Check(w))
             {
                 list.Add(w);
             }
