@@ -85,8 +85,9 @@ namespace UnityEngine
             pressed = null;
             Time.time = 0;
             Input.SetMouse(Vector3.zero, false);
-            Input.SetMouse(Vector3.zero, false);
             Input.SetTouches(new Touch[0]);
+            Input.NextFrame();
+            Input.NextFrame();
             PlayerPrefs.values.Clear();
             AudioListener.volume = 1;
         }
