@@ -162,8 +162,9 @@ public static class Program
         foreach (Transform t in found)
         {
             Entity entity = t.GetComponent<Entity>();
-            Console.WriteLine(name + " at " + t.position + " under " + (t.parent ? t.parent.name : "the scene")
-                + (entity ? ", health " + entity.health + " of " + entity.maxHealth : ""));
+            Console.WriteLine(name + " at " + t.position + " facing " + t.eulerAngles.y.ToString("0") + " under " + (t.parent ? t.parent.name : "the scene")
+                + (entity ? ", health " + entity.health + " of " + entity.maxHealth : "")
+                + (entity && entity.healthBar.Length > 0 ? ", bar " + entity.healthBar[0].localScale.x.ToString("0.00") : ""));
         }
     }
 }
