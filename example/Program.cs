@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The host: loads a scene (Game unless another is named), then reads commands, one a line, and
@@ -69,7 +68,7 @@ public static class Program
                 }
                 break;
             case "load" when rest.Length > 0:
-                SceneManager.LoadScene(rest);
+                Host.LoadScene(rest);
                 Host.Frame();
                 break;
             default:

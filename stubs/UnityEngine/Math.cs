@@ -122,7 +122,8 @@ namespace UnityEngine
         {
             double d = radians * 180 / Math.PI % 360;
             d = d < 0 ? d + 360 : d;
-            return d >= 359.9999 ? 0 : (float)d;
+            // Adding 0 turns a negative zero into 0.
+            return d >= 359.9999 ? 0 : (float)(d + 0.0);
         }
 
         // Faces forward with the world's up as up.
