@@ -589,15 +589,17 @@ public class Builder : MonoBehaviour
 			{
 				lastMove[lastMove.Count - 1].previousObject.SetActive(true);
 				lastMove[lastMove.Count - 1].previousObject.transform.parent = lastMove[lastMove.Count - 1].previousPoint;
-                // A sold troop or turret was put back under its wall: it takes the slot the sale freed.
+                // A sold troop or turret was put back under its wall: it takes the slot the sale freed,
+                // but one from the special mount took none.
                 Walls soldFrom = lastMove[lastMove.Count - 1].previousPoint.GetComponent<Walls>();
+                Turrets soldTurret = lastMove[lastMove.Count - 1].previousObject.GetComponentInChildren<Turrets>();
                 if(soldFrom && lastMove[lastMove.Count - 1].previousObject.GetComponent<Allies>())
                 {
                     soldFrom.pointsTaken[lastMove[lastMove.Count - 1].previousObject.GetComponent<Allies>().wallSlot] = true;
                 }
-                else if(soldFrom && lastMove[lastMove.Count - 1].previousObject.GetComponentInChildren<Turrets>())
+                else if(soldFrom && soldTurret && soldTurret.turretPoint != soldFrom.specialTurret)
                 {
-                    soldFrom.tPTaken[lastMove[lastMove.Count - 1].previousObject.GetComponentInChildren<Turrets>().wallSlot] = true;
+                    soldFrom.tPTaken[soldTurret.wallSlot] = true;
                 }
                 Money.ChangeMoney(-lastMove[lastMove.Count - 1].value);
 				lastMove.RemoveAt(lastMove.Count - 1);

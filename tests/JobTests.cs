@@ -248,6 +248,16 @@ public class JobTests
         Assert.Equal(money, Money.money);
         Assert.NotNull(wall.GetComponentInChildren<Turrets>());
         Assert.Equal(new[] { false, true }, wall.tPTaken);
+        // One sold from the special mount and brought back takes no turret slot.
+        Play.Click("Shop");
+        Play.Do("wait 0.3", "tap 0 0");
+        Play.Click("AATurret");
+        Play.Do("tap 0 3");
+        Play.Click("Shop");
+        Play.Do("wait 0.3", "tap 0 0");
+        Play.Click("Undo");
+        Assert.Equal("AATurret(Clone)", wall.GetComponentInChildren<Turrets>().transform.parent.name);
+        Assert.Equal(new[] { false, false }, wall.tPTaken);
 
         Play.Click("Straight Wall");
         Play.Do("tap 10 0");
