@@ -47,7 +47,6 @@ namespace UnityEngine
         // What the frames did, for the host to read.
         public static List<Drawing> Drawn = new List<Drawing>();
         public static readonly List<string> Sounds = new List<string>();
-        public static readonly List<string> Logs = new List<string>();
         public static readonly List<string> SceneLoads = new List<string>();
         public static readonly List<string> Exceptions = new List<string>();
         public static int AdsShown;
@@ -76,7 +75,6 @@ namespace UnityEngine
             destroyQueue.Clear();
             Drawn = new List<Drawing>();
             Sounds.Clear();
-            Logs.Clear();
             SceneLoads.Clear();
             Exceptions.Clear();
             AdsShown = 0;

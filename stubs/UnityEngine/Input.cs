@@ -70,7 +70,6 @@ namespace UnityEngine
     {
         public static void Log(object message)
         {
-            Host.Logs.Add(message.ToString());
             Host.Print(message.ToString());
         }
     }
@@ -81,7 +80,6 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value) { values[key] = value; }
         public static int GetInt(string key) { object v; return values.TryGetValue(key, out v) && v is int ? (int)v : 0; }
-        public static void SetString(string key, string value) { values[key] = value; }
         public static string GetString(string key) { object v; return values.TryGetValue(key, out v) && v is string ? (string)v : ""; }
     }
 
