@@ -350,7 +350,11 @@ public class Builder : MonoBehaviour
                                                 }
                                                 else if (hit.collider.GetComponentsInChildren<Allies>().Length == 0 && hit.collider.GetComponentsInChildren<Turrets>().Length > 0)
                                                 {
-                                                    hit.collider.GetComponentInChildren<Walls>().tPTaken[hit.collider.GetComponentsInChildren<Turrets>()[0].wallSlot] = false;
+                                                    // A turret on the special mount took no turret slot.
+                                                    if (hit.collider.GetComponentsInChildren<Turrets>()[0].turretPoint != hit.collider.GetComponentInChildren<Walls>().specialTurret)
+                                                    {
+                                                        hit.collider.GetComponentInChildren<Walls>().tPTaken[hit.collider.GetComponentsInChildren<Turrets>()[0].wallSlot] = false;
+                                                    }
                                                     // The turret's parent is removed, since Turrets sits
                                                     // on a child of the instantiated turret object.
                                                     AddNewItem(hit.collider.GetComponentsInChildren<Turrets>()[0].transform.parent.gameObject, hit.collider.GetComponentInChildren<Walls>().transform, PreviousMove.MoveType.Removed, 0, 20);
@@ -376,7 +380,10 @@ public class Builder : MonoBehaviour
                                                 }
                                                 else if (hit.collider.GetComponentInParent<GridPiece>().GetComponentsInChildren<Allies>().Length == 0 && hit.collider.GetComponentInParent<GridPiece>().GetComponentsInChildren<Turrets>().Length > 0)
                                                 {
-                                                    hit.collider.GetComponentInParent<GridPiece>().GetComponentInChildren<Walls>().tPTaken[hit.collider.GetComponentInParent<GridPiece>().GetComponentsInChildren<Turrets>()[0].wallSlot] = false;
+                                                    if (hit.collider.GetComponentInParent<GridPiece>().GetComponentsInChildren<Turrets>()[0].turretPoint != hit.collider.GetComponentInParent<GridPiece>().GetComponentInChildren<Walls>().specialTurret)
+                                                    {
+                                                        hit.collider.GetComponentInParent<GridPiece>().GetComponentInChildren<Walls>().tPTaken[hit.collider.GetComponentInParent<GridPiece>().GetComponentsInChildren<Turrets>()[0].wallSlot] = false;
+                                                    }
                                                     AddNewItem(hit.collider.GetComponentInParent<GridPiece>().GetComponentsInChildren<Turrets>()[0].transform.parent.gameObject, hit.collider.GetComponentInParent<GridPiece>().GetComponentInChildren<Walls>().transform, PreviousMove.MoveType.Removed, 0, 20);
                                                 }
                                             }

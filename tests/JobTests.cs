@@ -140,28 +140,32 @@ public class JobTests
         Play.Game();
         Play.Buy("Straight Wall", 2);
         Play.Buy("Rifleman");
-        Play.Buy("Turret");
+        Play.Buy("Turret", 2);
+        Play.Buy("AATurret");
         Play.Buy("Vanguard");
         Play.Forward();
         Play.Wall(0, 0);
         Play.Wall(10, 0);
         Play.Click("Rifleman");
         Play.Do("tap 0 0");
+        // Both turret slots are taken, so the AA turret goes on the special mount with no slot.
         Play.Click("Turret");
-        Play.Do("tap 13 3");
+        Play.Do("tap 13 3", "tap 10 0");
+        Play.Click("AATurret");
+        Play.Do("tap 10 0");
         Play.Click("Vanguard");
         Play.Do("tap -10 -10");
 
         Play.Click("Shop");
         Play.Do("wait 0.3");
         int money = Money.money;
+        Play.Do("tap 10 0", "tap 10 0", "tap 10 0");
+        Assert.Equal(money + 60, Money.money);
         Play.Do("tap 10 0");
-        Assert.Equal(money + 20, Money.money);
-        Play.Do("tap 10 0");
-        Assert.Equal(money + 35, Money.money);
+        Assert.Equal(money + 75, Money.money);
         Assert.Equal(1, Play.PieceAt(10, 0).transform.childCount);
         Play.Do("tap -10 -10");
-        Assert.Equal(money + 75, Money.money);
+        Assert.Equal(money + 115, Money.money);
 
         // A troop only stands on its wall once the drop ship has brought it.
         Play.Intro();
