@@ -333,22 +333,23 @@ public class Builder : MonoBehaviour
                                             if (hit.collider.transform.GetChild(1).GetComponent<Walls>())
                                             {
                                                 // Items are refunded one at a time from the top
-                                                // down: a troop first, then a turret, and only a
-                                                // bare wall last. The refunds are 10, 20 and 15, and
-                                                // 40 for a non-wall object.
-                                                if (hit.collider.GetComponentsInChildren<Allies>().Length == 0 && hit.collider.GetComponentsInChildren<Turrets>().Length == 0)
+                                                // down: a troop first (hidden too, while it waits for
+                                                // the drop ship), then a turret, and only a bare wall
+                                                // last. The refunds are 10, 20 and 15, and 40 for a
+                                                // non-wall object.
+                                                if (hit.collider.GetComponentsInChildren<Allies>(true).Length == 0 && hit.collider.GetComponentsInChildren<Turrets>().Length == 0)
                                                 {
                                                     AddNewItem(hit.transform.GetChild(1).gameObject, hit.transform, PreviousMove.MoveType.Removed, 0, 15);
                                                 }
-                                                else if (hit.collider.GetComponentsInChildren<Allies>().Length > 0)
+                                                else if (hit.collider.GetComponentsInChildren<Allies>(true).Length > 0)
                                                 {
                                                     // The troop's slot is freed before the troop is
                                                     // detached, so the slot becomes free again. Undo
                                                     // takes it again.
-                                                    hit.collider.GetComponentInChildren<Walls>().pointsTaken[hit.collider.GetComponentsInChildren<Allies>()[0].wallSlot] = false;
-                                                    AddNewItem(hit.collider.GetComponentsInChildren<Allies>()[0].gameObject, hit.collider.GetComponentInChildren<Walls>().transform, PreviousMove.MoveType.Removed, 0, 10);
+                                                    hit.collider.GetComponentInChildren<Walls>().pointsTaken[hit.collider.GetComponentsInChildren<Allies>(true)[0].wallSlot] = false;
+                                                    AddNewItem(hit.collider.GetComponentsInChildren<Allies>(true)[0].gameObject, hit.collider.GetComponentInChildren<Walls>().transform, PreviousMove.MoveType.Removed, 0, 10);
                                                 }
-                                                else if (hit.collider.GetComponentsInChildren<Allies>().Length == 0 && hit.collider.GetComponentsInChildren<Turrets>().Length > 0)
+                                                else if (hit.collider.GetComponentsInChildren<Allies>(true).Length == 0 && hit.collider.GetComponentsInChildren<Turrets>().Length > 0)
                                                 {
                                                     // A turret on the special mount took no turret slot.
                                                     if (hit.collider.GetComponentsInChildren<Turrets>()[0].turretPoint != hit.collider.GetComponentInChildren<Walls>().specialTurret)
@@ -369,16 +370,16 @@ public class Builder : MonoBehaviour
 									    {
                                             if (hit.collider.GetComponentInParent<GridPiece>().transform.GetChild(1).GetComponent<Walls>())
                                             {
-                                                if (hit.collider.GetComponentInParent<GridPiece>().GetComponentsInChildren<Allies>().Length == 0 && hit.collider.GetComponentInParent<GridPiece>().GetComponentsInChildren<Turrets>().Length == 0)
+                                                if (hit.collider.GetComponentInParent<GridPiece>().GetComponentsInChildren<Allies>(true).Length == 0 && hit.collider.GetComponentInParent<GridPiece>().GetComponentsInChildren<Turrets>().Length == 0)
                                                 {
                                                     AddNewItem(hit.collider.GetComponentInParent<GridPiece>().transform.GetChild(1).gameObject, hit.collider.GetComponentInParent<GridPiece>().transform, PreviousMove.MoveType.Removed, 0, 15);
                                                 }
-                                                else if (hit.collider.GetComponentInParent<GridPiece>().GetComponentsInChildren<Allies>().Length > 0)
+                                                else if (hit.collider.GetComponentInParent<GridPiece>().GetComponentsInChildren<Allies>(true).Length > 0)
                                                 {
-                                                    hit.collider.GetComponentInParent<GridPiece>().GetComponentInChildren<Walls>().pointsTaken[hit.collider.GetComponentInParent<GridPiece>().GetComponentsInChildren<Allies>()[0].wallSlot] = false;
-                                                    AddNewItem(hit.collider.GetComponentInParent<GridPiece>().GetComponentsInChildren<Allies>()[0].gameObject, hit.collider.GetComponentInParent<GridPiece>().GetComponentInChildren<Walls>().transform, PreviousMove.MoveType.Removed, 0, 10);
+                                                    hit.collider.GetComponentInParent<GridPiece>().GetComponentInChildren<Walls>().pointsTaken[hit.collider.GetComponentInParent<GridPiece>().GetComponentsInChildren<Allies>(true)[0].wallSlot] = false;
+                                                    AddNewItem(hit.collider.GetComponentInParent<GridPiece>().GetComponentsInChildren<Allies>(true)[0].gameObject, hit.collider.GetComponentInParent<GridPiece>().GetComponentInChildren<Walls>().transform, PreviousMove.MoveType.Removed, 0, 10);
                                                 }
-                                                else if (hit.collider.GetComponentInParent<GridPiece>().GetComponentsInChildren<Allies>().Length == 0 && hit.collider.GetComponentInParent<GridPiece>().GetComponentsInChildren<Turrets>().Length > 0)
+                                                else if (hit.collider.GetComponentInParent<GridPiece>().GetComponentsInChildren<Allies>(true).Length == 0 && hit.collider.GetComponentInParent<GridPiece>().GetComponentsInChildren<Turrets>().Length > 0)
                                                 {
                                                     if (hit.collider.GetComponentInParent<GridPiece>().GetComponentsInChildren<Turrets>()[0].turretPoint != hit.collider.GetComponentInParent<GridPiece>().GetComponentInChildren<Walls>().specialTurret)
                                                     {
@@ -1932,11 +1933,15 @@ public class Builder : MonoBehaviour
 	{
 		for(int i = 0; i < troops.Count; i++)
 		{
-			troops[i].SetActive(true);
-            // Troops are matched to destinations by index, so troops, ghosts and troopPositions
-            // must stay the same length and order; each placement adds to all three together. The
-            // destination is two units behind the slot along its forward axis.
-            troops[i].GetComponent<UnityEngine.AI.NavMeshAgent>().SetDestination(troopPositions[i].position - troopPositions[i].forward * 2);
+            // A troop sold while it waited has no parent and stays sold.
+            if(troops[i].transform.parent)
+            {
+                troops[i].SetActive(true);
+                // Troops are matched to destinations by index, so troops, ghosts and troopPositions
+                // must stay the same length and order; each placement adds to all three together. The
+                // destination is two units behind the slot along its forward axis.
+                troops[i].GetComponent<UnityEngine.AI.NavMeshAgent>().SetDestination(troopPositions[i].position - troopPositions[i].forward * 2);
+            }
 			Destroy(ghosts[i]);
 		}
 

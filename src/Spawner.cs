@@ -57,8 +57,9 @@ public class Spawner : MonoBehaviour
     void Start()
     {
         bugBarMaxLength = Screen.width / 3;
-        // Start and OnEnable both schedule this, so the first enable can queue two calls and start
-        // two spawn chains for the same side.
+        // OnEnable has already scheduled this on the first enable; it is scheduled once, so one
+        // spawn chain starts for the side.
+        CancelInvoke("DoTheShit");
         Invoke("DoTheShit", 5f);
         skin.label.fontSize = Screen.height / 15;
         skin.customStyles[15].fontSize = Screen.height / 15;
@@ -331,6 +332,9 @@ public class Spawner : MonoBehaviour
         currentWave++;
         enemiesSpawned = 0;
         Money.ChangeMoney(moneyPerWave + Stats.bonusDosh);
+        // Cleared now: from the Continue press the bar shows again, counting the next wave from no
+        // kills.
+        Stats.Clear();
         // Money per wave grows by 1.2 and is rounded, e.g. 200, 240, 288.
         enemiesInWave = Mathf.RoundToInt(enemiesInWave * 1.5f);
         moneyPerWave = Mathf.RoundToInt(moneyPerWave * 1.2f);
@@ -366,7 +370,6 @@ public class Spawner : MonoBehaviour
         flyingSpawned = 0;
         bossBugSpawned = false;
         lastOnes = false;
-        Stats.Clear();
         // Must come last: disabling stops this coroutine, and OnEnable uses the reset state to
         // start the next wave.
         gameObject.SetActive(false);

@@ -118,6 +118,8 @@ public class Walls : Entity
                 {
                     // Only the first ally found and the first free point are used in each call.
                     a[0].troopPoint = w.troopPoints[i];
+                    // The troop now holds this slot, which a sale frees.
+                    a[0].wallSlot = i;
                     w.pointsTaken[i] = true;
                     a[0].StartCoroutine(a[0].FlyToPoint((Vector3.Distance(w.troopPoints[i].position, a[0].transform.position)) / 8f));
                     a[0].transform.parent = w.troopPoints[i].GetChild(0).transform;

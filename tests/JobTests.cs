@@ -139,15 +139,15 @@ public class JobTests
     {
         Play.Game();
         Play.Buy("Straight Wall", 2);
-        Play.Buy("Rifleman");
+        Play.Buy("Rifleman", 2);
         Play.Buy("Turret", 2);
         Play.Buy("AATurret");
         Play.Buy("Vanguard");
         Play.Forward();
-        Play.Wall(0, 0);
+        Walls wall = Play.Wall(0, 0);
         Play.Wall(10, 0);
         Play.Click("Rifleman");
-        Play.Do("tap 0 0");
+        Play.Do("tap 0 0", "tap 0 0");
         // Both turret slots are taken, so the AA turret goes on the special mount with no slot.
         Play.Click("Turret");
         Play.Do("tap 13 3", "tap 10 0");
@@ -166,9 +166,14 @@ public class JobTests
         Assert.Equal(1, Play.PieceAt(10, 0).transform.childCount);
         Play.Do("tap -10 -10");
         Assert.Equal(money + 115, Money.money);
+        // A troop still waiting for the drop ship is sold before its wall, and stays sold.
+        Play.Do("tap 0 0");
+        Assert.Equal(money + 125, Money.money);
+        Assert.Equal(2, Play.PieceAt(0, 0).transform.childCount);
 
         // A troop only stands on its wall once the drop ship has brought it.
         Play.Intro();
+        Assert.Single(Object.FindObjectsOfType<Allies>());
         Play.BeatWave();
         Play.Click("Continue");
         Play.Do("wait 1");
@@ -180,10 +185,9 @@ public class JobTests
         Assert.Equal(money + 10, Money.money);
         Assert.False(Play.PieceAt(0, 0).GetComponentInChildren<Allies>());
         // Undoing the sale puts the troop back in the slot the sale freed.
-        Walls wall = Play.PieceAt(0, 0).GetComponentInChildren<Walls>();
-        Assert.False(wall.pointsTaken[0]);
+        Assert.False(wall.pointsTaken[1]);
         Play.Click("Undo");
-        Assert.True(wall.pointsTaken[0]);
+        Assert.True(wall.pointsTaken[1]);
     }
 
     [Fact]
@@ -242,9 +246,10 @@ public class JobTests
         Assert.Equal(1, Play.PieceAt(-10, -10).transform.childCount);
         Assert.Equal(1, Play.Builder.troopAmounts[1]);
 
-        // A sale: the turret is back on its wall, paid for, and holds its slot again.
+        // A sale: the waiting troop goes first, then the turret is back on its wall, paid for, and
+        // holds its slot again.
         Play.Click("Shop");
-        Play.Do("wait 0.3");
+        Play.Do("wait 0.3", "tap 0 0");
         int money = Money.money;
         Play.Do("tap 0 0");
         Assert.Equal(new[] { false, false }, wall.tPTaken);
@@ -365,12 +370,12 @@ public class JobTests
     {
         Play.Game();
         Play.Buy("Straight Wall", 2);
-        Play.Buy("Rifleman");
+        Play.Buy("Rifleman", 2);
         Play.Forward();
         Walls falling = Play.Wall(0, 0);
         Walls other = Play.Wall(20, 0);
         Play.Click("Rifleman");
-        Play.Do("tap 0 0");
+        Play.Do("tap 0 0", "tap 20 0");
         Play.Intro();
         Play.Do("wait 2");
 
@@ -380,13 +385,15 @@ public class JobTests
         Bruh shield = Object.FindObjectOfType<Bruh>();
         Assert.Equal(0.8f, shield.healthBar[0].localScale.x, 3);
 
+        // The troop moves to the other wall's free slot and holds it from then on.
         Allies troop = falling.GetComponentInChildren<Allies>();
         falling.TakeDamage(1000);
-        Play.Do("wait 3");
+        Play.Do("wait 3.5");
         Assert.Equal(1, Stats.straightWallLosses);
         Assert.True(troop);
         Assert.True(troop.transform.IsChildOf(other.transform));
-        Assert.True(Vector3.Distance(other.troopPoints[0].position, troop.transform.position) < 0.01f);
+        Assert.True(Vector3.Distance(other.troopPoints[1].position, troop.transform.position) < 0.01f);
+        Assert.Equal(1, troop.wallSlot);
         Assert.Equal(15, troop.health);
         troop.TakeDamage(15);
         Assert.Equal(1, Stats.riflemanLosses);

@@ -260,9 +260,9 @@ namespace UnityEngine
         }
 
         // Self first, then the children in order; inactive objects are skipped.
-        internal static void Collect<T>(GameObject g, List<T> found, bool firstOnly)
+        internal static void Collect<T>(GameObject g, List<T> found, bool firstOnly, bool includeInactive = false)
         {
-            if (!g.activeInHierarchy || (firstOnly && found.Count > 0))
+            if ((!g.activeInHierarchy && !includeInactive) || (firstOnly && found.Count > 0))
             {
                 return;
             }
@@ -275,7 +275,7 @@ namespace UnityEngine
             }
             foreach (Transform child in g.transform.children.ToList())
             {
-                Collect(child.gameObject, found, firstOnly);
+                Collect(child.gameObject, found, firstOnly, includeInactive);
             }
         }
 
