@@ -259,7 +259,8 @@ namespace UnityEngine
             return found;
         }
 
-        // Self first, then the children in order; inactive objects are skipped.
+        // Self first, then the children in order; inactive objects are skipped unless
+        // includeInactive.
         internal static void Collect<T>(GameObject g, List<T> found, bool firstOnly, bool includeInactive = false)
         {
             if ((!g.activeInHierarchy && !includeInactive) || (firstOnly && found.Count > 0))
